@@ -40,6 +40,14 @@ namespace DotNetScriptingSupport
             return null;
         }
 
+        /// <summary>
+        /// The method that running the assembly executes: its entry point, null for a library.
+        /// </summary>
+        private MethodInfo findExecuteMethod()
+        {
+            return this.assembly.EntryPoint;
+        }
+
 
     };
 };

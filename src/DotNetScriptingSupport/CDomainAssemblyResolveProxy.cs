@@ -73,9 +73,9 @@ namespace DotNetScriptingSupport
         {
             // Walks from the last element down to zero, so an empty collection does no work; each
             // element is read as a 32-bit value and turned into an object pointer.
-            var count = Module1.vs(objects) - 1;
+            var count = Module1.GetObjectArraySize(objects) - 1;
             for (; count >= 0; --count)
-                System.Runtime.InteropServices.Marshal.FinalReleaseComObject(Marshal.GetObjectForIUnknown(new System.IntPtr(*(int*)Module1.vt(objects, count))));
+                System.Runtime.InteropServices.Marshal.FinalReleaseComObject(Marshal.GetObjectForIUnknown(new System.IntPtr(*(int*)Module1.GetObjectAt(objects, count))));
 
 
         }
@@ -109,6 +109,62 @@ namespace DotNetScriptingSupport
         private void releaseResources()
         {
             this.Uninitialize();
+        }
+
+        /// <summary>
+        /// Runs in the proxy's own AppDomain: stores the domain, creates the dictionary and hooks
+        /// that AppDomain's assembly resolution.
+        /// </summary>
+        public unsafe void Initialize(IDomain* domain)
+        {
+            this.domain = domain;
+            this.dictionary = new Dictionary<string, Assembly>();
+            AppDomain.CurrentDomain.AssemblyResolve += this.onAssemblyResolve;
+        }
+
+        public void Uninitialize()
+        {
+            if (this.isFinalized)
+            {
+                return;
+            }
+            this.isFinalized = true;
+            AppDomain.CurrentDomain.AssemblyResolve -= this.onAssemblyResolve;
+        }
+
+        /// <summary>
+        /// Answers a registered full name; otherwise asks the host's callback, which may register
+        /// the assembly, and looks again.
+        /// </summary>
+        private unsafe Assembly onAssemblyResolve(object sender, ResolveEventArgs args)
+        {
+            Assembly assembly;
+            if (this.dictionary.TryGetValue(args.Name, out assembly))
+            {
+                return assembly;
+            }
+            if (this.externalCallback != null)
+            {
+                TorriFen.CUnicodeString name;
+                fixed (char* text = args.Name)
+                {
+                    Module1.ConstructString(&name, text);
+                }
+                try
+                {
+                    var resolve = (delegate* unmanaged[Thiscall]<IAssemblyResolveCallback*, IDomain*, TorriFen.CUnicodeString*, void>)(*(void***)this.externalCallback)[0];
+                    resolve(this.externalCallback, this.domain, &name);
+                }
+                finally
+                {
+                    Module1.DestroyString(&name);
+                }
+                if (this.dictionary.TryGetValue(args.Name, out assembly))
+                {
+                    return assembly;
+                }
+            }
+            return null;
         }
 
     }//class

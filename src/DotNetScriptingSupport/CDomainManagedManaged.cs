@@ -60,6 +60,51 @@ namespace DotNetScriptingSupport
         {
             return null;
         }
+
+        static CManagedObjectStorage storage;
+
+        /// <summary>
+        /// The AppDomain's storage, created on first use.
+        /// </summary>
+        public static CManagedObjectStorage GetStorage()
+        {
+            if (storage == null)
+            {
+                storage = new CManagedObjectStorage();
+            }
+            return storage;
+        }
+
+        public static bool IsInitialized()
+        {
+            return storage != null;
+        }
+
+        /// <summary>
+        /// Drops the storage and what it holds; GetStorage makes a new one after.
+        /// </summary>
+        public static void Deinitialize()
+        {
+            if (storage != null)
+            {
+                storage.objects.Clear();
+                storage.registeredDomains.Clear();
+                storage = null;
+            }
+        }
+
+        /// <summary>
+        /// Throws KeyNotFoundException for an id that was never handed out or was released.
+        /// </summary>
+        public System.MarshalByRefObject Get(int id)
+        {
+            return this.objects[id];
+        }
+
+        public void Release(int id)
+        {
+            this.objects.Remove(id);
+        }
     }//class
 }//namespace
 
@@ -74,7 +119,7 @@ namespace c
         {
             // Hooks the current domain's AssemblyResolve event at construction, so creating this
             // object inside a domain installs the handler there.
-            System.AppDomain.CurrentDomain.AssemblyResolve += new System.ResolveEventHandler(Module1.sb);
+            System.AppDomain.CurrentDomain.AssemblyResolve += new System.ResolveEventHandler(Module1.OnAssemblyResolve);
             
         }
     

@@ -22,12 +22,12 @@ namespace TorriFen
         [SpecialName]
         unsafe static public void xz(CUnicodeString* p1, CUnicodeString* p2)
         {
-            Module1.tg(p1, p2);
+            Module1.ConstructString(p1, p2);
         }
         [SpecialName]
         unsafe static public void ya(CUnicodeString* obj)
         {
-            Module1.tf(obj);
+            Module1.DestroyString(obj);
         }
     
     }//struct
