@@ -57,7 +57,7 @@ void *_decode_pointer(void *encoded)
     uintptr_t index = (uintptr_t)encoded;
     void *pointer = NULL;
     pthread_mutex_lock(&table_lock);
-    if (index < table_used)
+    if (index != 0 && index < table_used)
         pointer = table[index];
     pthread_mutex_unlock(&table_lock);
     return pointer;
