@@ -51,6 +51,7 @@ internal partial class Module1 {
         if (lx() && !db && __native_startup_state == 0) {
             nativeInitializationState = b.Progress.State.Started;
             __native_startup_state = 1;
+            // The native initializers are those of the C runtime, which this stand-in keeps none of.
             __native_startup_state = 2;
             db = true;
             df = true;
