@@ -110,7 +110,6 @@ internal partial class Module1 {
     [System.Security.SuppressUnmanagedCodeSecurity]
     public static extern unsafe TorriFen.x* ConstructDomainPointer(TorriFen.x* self, DotNetScriptingSupport.CDomain* domain);
 
-    [System.Runtime.InteropServices.DllImport("TorriFen")]
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
     [System.Security.SuppressUnmanagedCodeSecurity]
     public static extern unsafe void DestroyDomainPointer(TorriFen.x* self);
@@ -120,7 +119,6 @@ internal partial class Module1 {
     [System.Security.SuppressUnmanagedCodeSecurity]
     public static extern unsafe TorriFen.y* ConstructAssemblyInfoPointer(TorriFen.y* self);
 
-    [System.Runtime.InteropServices.DllImport("TorriFen")]
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
     [System.Security.SuppressUnmanagedCodeSecurity]
     public static extern unsafe void DestroyAssemblyInfoPointer(TorriFen.y* self);

@@ -164,12 +164,6 @@ const wchar16 *GetStringPointer(const slot *self)
     return buffer ? buffer : empty_text;
 }
 
-slot *ConstructString(slot *self)
-{
-    *self = new_text(NULL);
-    return self;
-}
-
 slot *ConstructStringFromText(slot *self, const wchar16 *text)
 {
     *self = new_text(text);
@@ -392,7 +386,6 @@ slot *ConstructDomainPointer(slot *self, void *domain)
 }
 
 void *GetDomainPointer(const slot *self) { return dec(*self); }
-void DestroyDomainPointer(slot *self) { *self = 0; }
 
 slot *ConstructAssemblyInfoPointer(slot *self)
 {
@@ -407,4 +400,3 @@ slot *AssignAssemblyInfoPointer(slot *self, void *info)
 }
 
 void *GetAssemblyInfoPointer(const slot *self) { return dec(*self); }
-void DestroyAssemblyInfoPointer(slot *self) { *self = 0; }
