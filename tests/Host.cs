@@ -15,12 +15,24 @@ static unsafe class Host
     [DllImport("libc")]
     static extern void* mmap(void* address, nuint length, int protection, int flags, int file, nint offset);
 
+    [DllImport("libc")]
+    static extern int munmap(void* address, nuint length);
+
     /// <summary>
-    /// Zeroed memory in the low 2 GB, where a 32-bit value can hold its address.
+    /// Zeroed memory in the low 2 GB, where a 32-bit value can hold its address. MAP_32BIT exists on
+    /// x86-64 alone, so each try gives an address hint below 2 GB; a mapping that the kernel places
+    /// elsewhere is unmapped and the next hint is tried.
     /// </summary>
     public static byte* LowMemory(int size)
     {
-        return (byte*)mmap(null, (nuint)size, 3, 0x22 | 0x40, -1, 0);
+        for (ulong hint = 0x10000000; hint + (ulong)size <= 0x80000000; hint += 0x1000000)
+        {
+            byte* memory = (byte*)mmap((void*)hint, (nuint)size, 3, 0x22, -1, 0);
+            if (memory == (byte*)-1) continue;
+            if ((ulong)memory + (ulong)size <= 0x80000000) return memory;
+            munmap(memory, (nuint)size);
+        }
+        throw new InvalidOperationException("No memory below 2 GB for " + size + " bytes.");
     }
 
     public static byte* Zeroed(int size)
