@@ -79,7 +79,7 @@ static unsafe class Host
     }
 
     /// <summary>
-    /// Runs a static method in a new AppDomain based in the test folder, then unloads it.
+    /// Creates a new AppDomain with this one's setup, or based in the given folder.
     /// </summary>
     public static AppDomain NewDomain(string baseFolder = null)
     {
