@@ -33,7 +33,7 @@ internal partial class Module1 {
     [System.Runtime.CompilerServices.FixedAddressValueType]
     internal static unsafe void* lockHandle;
     /// <summary>
-    /// The count of lock users. When it drops to zero, ne is called.
+    /// The count of lock users. When it drops to zero, FreeLockObject is called.
     /// </summary>
     [System.Runtime.CompilerServices.FixedAddressValueType]
     internal static int lockReferenceCount;
@@ -932,12 +932,12 @@ internal partial class Module1 {
     }
 
     /// <summary>
-    /// True when either of two process-level initializations, lw or lx, is pending. The second one
+    /// True when the process or the native initialization is pending. The second one
     /// also requires the native startup state to be 0, which means not yet started.
     /// </summary>
     [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
     internal static bool NeedsProcessInitialization() {
-        return (lw() && !cz) || (lx() && !db && __native_startup_state == 0);
+        return (HasProcessInitializers() && !cz) || (HasNativeInitializers() && !db && __native_startup_state == 0);
     }
 
     internal static void ResetModuleEntered() {
@@ -969,12 +969,12 @@ internal partial class Module1 {
     }
 
     /// <summary>
-    /// Records a message naming this stage before lz runs, so a failure here reports where loading
+    /// Names this stage before RunDefaultAppDomainStep runs, so a failure reports where loading
     /// stopped.
     /// </summary>
     internal static unsafe void InitializeDefaultAppDomain(b.LanguageSupport* languageSupport) {
         SetHandleTarget((f*)languageSupport, "The C++ module failed to load while attempting to initialize the default appdomain.\n");
-        lz();
+        RunDefaultAppDomainStep();
     }
 
     /// <summary>
@@ -1020,19 +1020,19 @@ internal partial class Module1 {
         // Interlocked.Exchange makes the first caller the only one that sets the flag from 0 to 1.
         // A repeated unload notification therefore does not decrement the domain counter twice.
         if (moduleEntered != 0 && System.Threading.Interlocked.Exchange(ref exitCallbackInvoked, 1) == 0) {
-            // The result of the decrement is captured before the callback runs. mq then runs
+            // The decrement's result is taken before the callback runs. RunLastDomainStep then runs
             // exactly once, in the domain that brings the count to zero.
             bool isLastDomain = System.Threading.Interlocked.Decrement(ref dc) == 0;
             _app_exit_callback();
             if (isLastDomain) {
-                mq();
+                RunLastDomainStep();
             }
         }
     }
 
     /// <summary>
     /// Undoes a counted load after a failure. It decrements the domain counter, runs the app exit
-    /// callback, and runs mq only when this was the last counted domain.
+    /// callback, and runs RunLastDomainStep only when this was the last counted domain.
     /// </summary>
     [System.Runtime.ConstrainedExecution.ReliabilityContract(System.Runtime.ConstrainedExecution.Consistency.WillNotCorruptState, System.Runtime.ConstrainedExecution.Cer.Success)]
     [System.Diagnostics.DebuggerStepThrough]
@@ -1041,7 +1041,7 @@ internal partial class Module1 {
             bool isLastDomain = System.Threading.Interlocked.Decrement(ref dc) == 0;
             RunAppExitCallback();
             if (isLastDomain) {
-                mq();
+                RunLastDomainStep();
             }
         } catch (System.Exception exception) {
             ThrowNestedModuleLoadException(innerException, exception);
@@ -1070,7 +1070,7 @@ internal partial class Module1 {
                 System.Threading.Interlocked.Increment(ref dc);
                 domainCounted = true;
             }
-            mn(languageSupport);
+            RunInitializationStages(languageSupport);
         } catch (System.Exception exception) {
             // Cleanup runs only if the counter was actually raised. Otherwise the decrement in
             // Cleanup would push the count below the number of live domains.
@@ -1157,7 +1157,7 @@ internal partial class Module1 {
     [System.Diagnostics.DebuggerStepThrough]
     [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
     internal static bool IsLockInitialized() {
-        return nd() != null;
+        return GetLockObject() != null;
     }
 
     /// <summary>
@@ -1170,7 +1170,7 @@ internal partial class Module1 {
         if (!IsLockInitialized()) {
             object lockObject = new object();
             lockHandle = null;
-            nc(lockObject);
+            SetLockObject(lockObject);
             lockReferenceCount = 0;
         }
         lockReferenceCount = lockReferenceCount + 1;
@@ -1185,7 +1185,7 @@ internal partial class Module1 {
     internal static bool EnterLock() {
         bool entered = false;
         if (IsLockInitialized()) {
-            System.Threading.Monitor.Enter(nd());
+            System.Threading.Monitor.Enter(GetLockObject());
             entered = true;
         }
         return entered;
@@ -1196,7 +1196,7 @@ internal partial class Module1 {
     internal static bool ExitLock() {
         bool exited = false;
         if (IsLockInitialized()) {
-            System.Threading.Monitor.Exit(nd());
+            System.Threading.Monitor.Exit(GetLockObject());
             exited = true;
         }
         return exited;
@@ -1214,14 +1214,14 @@ internal partial class Module1 {
     }
 
     /// <summary>
-    /// The count is not interlocked. ne runs when it drops to exactly zero, so an extra release
-    /// would take the count negative and ne would never run again.
+    /// The count is not interlocked. FreeLockObject runs when it drops to exactly zero, so an extra
+    /// release would take the count negative and FreeLockObject would never run again.
     /// </summary>
     [System.Diagnostics.DebuggerStepThrough]
     internal static void ReleaseLockReference() {
         lockReferenceCount = lockReferenceCount - 1;
         if (lockReferenceCount == 0) {
-            ne();
+            FreeLockObject();
         }
     }
 
@@ -1306,7 +1306,7 @@ internal partial class Module1 {
     }
 
     internal static unsafe void DestroyAssemblyProxyHandle(DotNetScriptingSupport.w* handle) {
-        rv((DotNetScriptingSupport.CCrossDomainGCHandle*)handle);
+        DestroyCrossDomainHandle((DotNetScriptingSupport.CCrossDomainGCHandle*)handle);
     }
 
     /// <summary>
@@ -1349,7 +1349,7 @@ internal partial class Module1 {
                         target = null;
                     }
                     DotNetScriptingSupport.CAssemblyProxy proxy = (DotNetScriptingSupport.CAssemblyProxy)target;
-                    info = ok(memory, proxy.AssemblyName(), 1);
+                    info = ConstructAssemblyInfo(memory, proxy.AssemblyName(), 1);
                 } else {
                     info = null;
                 }
@@ -1398,12 +1398,12 @@ internal partial class Module1 {
     }
 
     /// <summary>
-    /// Copies a single script parameter from source to destination through od and returns the
+    /// Copies a script parameter from source to destination by AssignScriptParam and returns the
     /// destination.
     /// </summary>
     [System.Runtime.CompilerServices.SpecialName]
     internal static unsafe TorriFen.z.CDataHolder* AssignScriptParamData(TorriFen.z.CDataHolder* destination, TorriFen.z.CDataHolder* source) {
-        od((DotNetScriptingSupport.CScriptParam*)destination, (DotNetScriptingSupport.CScriptParam*)source);
+        AssignScriptParam((DotNetScriptingSupport.CScriptParam*)destination, (DotNetScriptingSupport.CScriptParam*)source);
         return destination;
     }
 
@@ -1470,12 +1470,12 @@ internal partial class Module1 {
     }
 
     /// <summary>
-    /// The base part of the compiler parameters sits at offset 100. pf must run before the base
+    /// The base part sits at offset 100. DestroyCompilerParamsMembers must run before the base
     /// object is destroyed, because the base destructor is the last step.
     /// </summary>
     internal static unsafe void DestroyCompilerParams(DotNetScriptingSupport.CCompilerParams* compilerParams) {
         DotNetScriptingSupport.CCompilerParams* baseObject = (DotNetScriptingSupport.CCompilerParams*)((nint)compilerParams + 100);
-        pf(baseObject);
+        DestroyCompilerParamsMembers(baseObject);
         DestroyObject((TorriFen.IObject*)baseObject);
     }
 
@@ -1537,19 +1537,20 @@ internal partial class Module1 {
     }
 
     internal static unsafe void DestroyAppDomainHandle(DotNetScriptingSupport.bj* handle) {
-        rv((DotNetScriptingSupport.CCrossDomainGCHandle*)handle);
+        DestroyCrossDomainHandle((DotNetScriptingSupport.CCrossDomainGCHandle*)handle);
     }
 
     internal static unsafe void DestroyResolveProxyHandle(DotNetScriptingSupport.bk* handle) {
-        rv((DotNetScriptingSupport.CCrossDomainGCHandle*)handle);
+        DestroyCrossDomainHandle((DotNetScriptingSupport.CCrossDomainGCHandle*)handle);
     }
 
     /// <summary>
-    /// The domain's base part sits at offset 24. qi runs before the base object is destroyed.
+    /// The domain's base part sits at offset 24. DestroyDomainMembers runs before the base object
+    /// is destroyed.
     /// </summary>
     internal static unsafe void DestroyDomain(DotNetScriptingSupport.CDomain* domain) {
         DotNetScriptingSupport.CDomain* baseObject = (DotNetScriptingSupport.CDomain*)((nint)domain + 24);
-        qi(baseObject);
+        DestroyDomainMembers(baseObject);
         DestroyObject((TorriFen.IObject*)baseObject);
     }
 
@@ -1781,7 +1782,7 @@ internal partial class Module1 {
     /// <summary>
     /// The handle's teardown: releases the id it holds.
     /// </summary>
-    internal static unsafe void rv(DotNetScriptingSupport.CCrossDomainGCHandle* handle) {
+    internal static unsafe void DestroyCrossDomainHandle(DotNetScriptingSupport.CCrossDomainGCHandle* handle) {
         SetCrossDomainObject(handle, null);
     }
 
@@ -1789,7 +1790,7 @@ internal partial class Module1 {
     /// Constructs the assembly info in its 36 bytes: the object base at 8 (only when constructBase
     /// is set, as for a virtual base), the version's major and minor at 16 and 20.
     /// </summary>
-    internal static unsafe DotNetScriptingSupport.CAssemblyInfo* ok(DotNetScriptingSupport.CAssemblyInfo* memory, System.Reflection.AssemblyName assemblyName, int constructBase) {
+    internal static unsafe DotNetScriptingSupport.CAssemblyInfo* ConstructAssemblyInfo(DotNetScriptingSupport.CAssemblyInfo* memory, System.Reflection.AssemblyName assemblyName, int constructBase) {
         if (constructBase != 0) {
             ConstructObject((TorriFen.IObject*)((nint)memory + 8));
         }
@@ -1801,7 +1802,7 @@ internal partial class Module1 {
     /// <summary>
     /// Script param assignment: the name, then the value.
     /// </summary>
-    internal static unsafe DotNetScriptingSupport.CScriptParam* od(DotNetScriptingSupport.CScriptParam* destination, DotNetScriptingSupport.CScriptParam* source) {
+    internal static unsafe DotNetScriptingSupport.CScriptParam* AssignScriptParam(DotNetScriptingSupport.CScriptParam* destination, DotNetScriptingSupport.CScriptParam* source) {
         AssignString((TorriFen.CUnicodeString*)destination, (TorriFen.CUnicodeString*)source);
         AssignString((TorriFen.CUnicodeString*)((nint)destination + 4), (TorriFen.CUnicodeString*)((nint)source + 4));
         return destination;
@@ -1811,7 +1812,7 @@ internal partial class Module1 {
     /// Member teardown of the compiler parameters, given their base part (object + 100), in the
     /// reverse order of the members: references (72), params (60), assembly map (16), script text (12).
     /// </summary>
-    internal static unsafe void pf(DotNetScriptingSupport.CCompilerParams* baseObject) {
+    internal static unsafe void DestroyCompilerParamsMembers(DotNetScriptingSupport.CCompilerParams* baseObject) {
         DestroyStringArray((TorriFen.aa*)((nint)baseObject - 28));
         DestroyScriptParamArray((TorriFen.z*)((nint)baseObject - 40));
         DestroyStringMap((TorriFen.az*)((nint)baseObject - 84));
@@ -1822,7 +1823,7 @@ internal partial class Module1 {
     /// Member teardown of the domain, given its base part (object + 24): disposes the resolve proxy
     /// (id at 12), unregisters the AppDomain (id at 8) from the storage and releases both handles.
     /// </summary>
-    internal static unsafe void qi(DotNetScriptingSupport.CDomain* baseObject) {
+    internal static unsafe void DestroyDomainMembers(DotNetScriptingSupport.CDomain* baseObject) {
         DotNetScriptingSupport.bj* appDomainHandle = (DotNetScriptingSupport.bj*)((nint)baseObject - 16);
         DotNetScriptingSupport.bk* resolveProxyHandle = (DotNetScriptingSupport.bk*)((nint)baseObject - 12);
         DotNetScriptingSupport.CDomainAssemblyResolveProxy proxy = GetResolveProxy(resolveProxyHandle);

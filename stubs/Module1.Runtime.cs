@@ -30,25 +30,25 @@ internal partial class Module1 {
     /// <summary>
     /// The module has per-process initializers: RegisterExitCallback is one.
     /// </summary>
-    internal static bool lw() {
+    internal static bool HasProcessInitializers() {
         return true;
     }
 
     /// <summary>
     /// The module has native initializers: those of the C runtime it links.
     /// </summary>
-    internal static bool lx() {
+    internal static bool HasNativeInitializers() {
         return true;
     }
 
     /// <summary>
     /// The start's stages in order. Each names itself first, so a failure reports where it stopped.
     /// </summary>
-    internal static unsafe void mn(b.LanguageSupport* languageSupport) {
+    internal static unsafe void RunInitializationStages(b.LanguageSupport* languageSupport) {
         InitializeDefaultAppDomain(languageSupport);
 
         SetHandleTarget((f*)languageSupport, "The C++ module failed to load during native initialization.\n");
-        if (lx() && !db && __native_startup_state == 0) {
+        if (HasNativeInitializers() && !db && __native_startup_state == 0) {
             nativeInitializationState = b.Progress.State.Started;
             __native_startup_state = 1;
             // The native initializers are those of the C runtime, which this stand-in keeps none of.
@@ -59,7 +59,7 @@ internal partial class Module1 {
         }
 
         SetHandleTarget((f*)languageSupport, "The C++ module failed to load during process initialization.\n");
-        if (lw() && !cz) {
+        if (HasProcessInitializers() && !cz) {
             processInitializationState = b.Progress.State.Started;
             _initatexit_m();
             RegisterExitCallback();
@@ -81,7 +81,7 @@ internal partial class Module1 {
     /// The default-AppDomain step: while process initialization is pending it must be allowed to
     /// run managed code now (not under the loader lock).
     /// </summary>
-    internal static void lz() {
+    internal static void RunDefaultAppDomainStep() {
         appDomainInitializationState = b.Progress.State.Started;
         if (NeedsProcessInitialization() && !CanRunManagedInitialization()) {
             throw new System.InvalidOperationException("Managed initialization cannot run during a DllMain notification.");
@@ -92,7 +92,7 @@ internal partial class Module1 {
     /// <summary>
     /// The last-domain step.
     /// </summary>
-    internal static unsafe void mq() {
+    internal static unsafe void RunLastDomainStep() {
         DomainUnloadCallback(null);
     }
 
@@ -151,16 +151,16 @@ internal partial class Module1 {
     /// <summary>
     /// The lock object, or null when there is none.
     /// </summary>
-    internal static object nd() {
+    internal static object GetLockObject() {
         System.ValueType handle = GetLockHandle();
         return handle != null ? ((System.Runtime.InteropServices.GCHandle)handle).Target : null;
     }
 
-    internal static unsafe void nc(object lockObject) {
+    internal static unsafe void SetLockObject(object lockObject) {
         lockHandle = System.Runtime.InteropServices.GCHandle.ToIntPtr(System.Runtime.InteropServices.GCHandle.Alloc(lockObject)).ToPointer();
     }
 
-    internal static unsafe void ne() {
+    internal static unsafe void FreeLockObject() {
         System.ValueType handle = GetLockHandle();
         if (handle != null) {
             ((System.Runtime.InteropServices.GCHandle)handle).Free();

@@ -176,7 +176,7 @@ public unsafe class StartTests
     [Fact]
     public void ResolveMethodPointerCallsTheMethodOfAToken()
     {
-        int token = typeof(Module1).GetMethod("lw", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).MetadataToken;
+        int token = typeof(Module1).GetMethod("HasProcessInitializers", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).MetadataToken;
         var function = Module1.ResolveMethodPointer((delegate*<void*>)token);
         Assert.True(((delegate*<bool>)function)());
     }
