@@ -937,7 +937,7 @@ internal partial class Module1 {
     /// </summary>
     [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
     internal static bool NeedsProcessInitialization() {
-        return (HasProcessInitializers() && !cz) || (HasNativeInitializers() && !db && __native_startup_state == 0);
+        return (HasProcessInitializers() && !processInitialized) || (HasNativeInitializers() && !nativeInitialized && __native_startup_state == 0);
     }
 
     internal static void ResetModuleEntered() {
@@ -997,16 +997,16 @@ internal partial class Module1 {
     /// </summary>
     internal static unsafe int DomainUnloadCallback(void* cookie) {
         _exit_callback();
-        cz = false;
-        // The C runtime is shut down only when df is set. Resetting the startup state to 0
+        processInitialized = false;
+        // Only a start that ran the C runtime shuts it down. Resetting the startup state to 0
         // afterwards lets a later initialization run the native startup again instead of treating
         // it as done.
-        if (df) {
+        if (nativeInitializedHere) {
             _cexit();
             __native_startup_state = 0;
-            df = false;
+            nativeInitializedHere = false;
         }
-        db = false;
+        nativeInitialized = false;
         return 0;
     }
 
@@ -1022,7 +1022,7 @@ internal partial class Module1 {
         if (moduleEntered != 0 && System.Threading.Interlocked.Exchange(ref exitCallbackInvoked, 1) == 0) {
             // The decrement's result is taken before the callback runs. RunLastDomainStep then runs
             // exactly once, in the domain that brings the count to zero.
-            bool isLastDomain = System.Threading.Interlocked.Decrement(ref dc) == 0;
+            bool isLastDomain = System.Threading.Interlocked.Decrement(ref domainCount) == 0;
             _app_exit_callback();
             if (isLastDomain) {
                 RunLastDomainStep();
@@ -1038,7 +1038,7 @@ internal partial class Module1 {
     [System.Diagnostics.DebuggerStepThrough]
     internal static unsafe void Cleanup(b.LanguageSupport* languageSupport, System.Exception innerException) {
         try {
-            bool isLastDomain = System.Threading.Interlocked.Decrement(ref dc) == 0;
+            bool isLastDomain = System.Threading.Interlocked.Decrement(ref domainCount) == 0;
             RunAppExitCallback();
             if (isLastDomain) {
                 RunLastDomainStep();
@@ -1067,7 +1067,7 @@ internal partial class Module1 {
             System.Runtime.CompilerServices.RuntimeHelpers.PrepareConstrainedRegions();
             try {
             } finally {
-                System.Threading.Interlocked.Increment(ref dc);
+                System.Threading.Interlocked.Increment(ref domainCount);
                 domainCounted = true;
             }
             RunInitializationStages(languageSupport);
@@ -1236,9 +1236,9 @@ internal partial class Module1 {
             System.IntPtr memory = System.Runtime.InteropServices.Marshal.AllocHGlobal(128);
             // The stored begin pointer is encoded, so any reader must decode it before
             // dereferencing.
-            dk = (void**)_encode_pointer(memory.ToPointer());
-            dl = dk;
-            dj = 32u;
+            __onexitbegin_m = (void**)_encode_pointer(memory.ToPointer());
+            __onexitend_m = __onexitbegin_m;
+            __exit_list_size_m = 32u;
             // Returns 1 only when the lock exists and the list was allocated, and 0 otherwise.
             result = 1;
         }

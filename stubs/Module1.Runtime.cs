@@ -6,14 +6,14 @@ internal partial class Module1 {
     /// <summary>
     /// Count of AppDomains the module is loaded in.
     /// </summary>
-    internal static int dc;
+    internal static int domainCount;
     /// <summary>
-    /// cz: per-process initialization done. db: native initialization done. df: native
-    /// initialization was done by this start.
+    /// Per-process and native initialization done; nativeInitializedHere: the native initialization
+    /// was done by this start.
     /// </summary>
-    internal static bool cz;
-    internal static bool db;
-    internal static bool df;
+    internal static bool processInitialized;
+    internal static bool nativeInitialized;
+    internal static bool nativeInitializedHere;
     internal static uint __native_dllmain_reason = uint.MaxValue;
     internal static uint __native_vcclrit_reason = uint.MaxValue;
     /// <summary>
@@ -23,9 +23,9 @@ internal partial class Module1 {
     /// <summary>
     /// The process exit list: begin and end (both encoded) and its capacity in entries.
     /// </summary>
-    internal static unsafe void** dk;
-    internal static unsafe void** dl;
-    internal static uint dj;
+    internal static unsafe void** __onexitbegin_m;
+    internal static unsafe void** __onexitend_m;
+    internal static uint __exit_list_size_m;
 
     /// <summary>
     /// The module has per-process initializers: RegisterExitCallback is one.
@@ -48,22 +48,22 @@ internal partial class Module1 {
         InitializeDefaultAppDomain(languageSupport);
 
         SetHandleTarget((f*)languageSupport, "The C++ module failed to load during native initialization.\n");
-        if (HasNativeInitializers() && !db && __native_startup_state == 0) {
+        if (HasNativeInitializers() && !nativeInitialized && __native_startup_state == 0) {
             nativeInitializationState = b.Progress.State.Started;
             __native_startup_state = 1;
             // The native initializers are those of the C runtime, which this stand-in keeps none of.
             __native_startup_state = 2;
-            db = true;
-            df = true;
+            nativeInitialized = true;
+            nativeInitializedHere = true;
             nativeInitializationState = b.Progress.State.Completed;
         }
 
         SetHandleTarget((f*)languageSupport, "The C++ module failed to load during process initialization.\n");
-        if (HasProcessInitializers() && !cz) {
+        if (HasProcessInitializers() && !processInitialized) {
             processInitializationState = b.Progress.State.Started;
             _initatexit_m();
             RegisterExitCallback();
-            cz = true;
+            processInitialized = true;
             processInitializationState = b.Progress.State.Completed;
         }
 
@@ -101,26 +101,26 @@ internal partial class Module1 {
     /// are 4 bytes (encoded values), as _initatexit_m sized them.
     /// </summary>
     internal static unsafe int _atexit_m(delegate*<void> function) {
-        int* begin = (int*)_decode_pointer(dk);
-        int* end = (int*)_decode_pointer(dl);
+        int* begin = (int*)_decode_pointer(__onexitbegin_m);
+        int* end = (int*)_decode_pointer(__onexitend_m);
         if (begin == null) {
             return 0;
         }
         uint count = (uint)(end - begin);
-        if (count == dj) {
-            begin = (int*)System.Runtime.InteropServices.Marshal.ReAllocHGlobal((System.IntPtr)begin, (System.IntPtr)(dj * 2 * 4)).ToPointer();
-            dj = dj * 2;
+        if (count == __exit_list_size_m) {
+            begin = (int*)System.Runtime.InteropServices.Marshal.ReAllocHGlobal((System.IntPtr)begin, (System.IntPtr)(__exit_list_size_m * 2 * 4)).ToPointer();
+            __exit_list_size_m = __exit_list_size_m * 2;
             end = begin + count;
-            dk = (void**)_encode_pointer(begin);
+            __onexitbegin_m = (void**)_encode_pointer(begin);
         }
         *end = (int)(nint)_encode_pointer(function);
-        dl = (void**)_encode_pointer(end + 1);
+        __onexitend_m = (void**)_encode_pointer(end + 1);
         return 1;
     }
 
     internal static unsafe void _exit_callback() {
-        RunExitList(ref dk, ref dl);
-        dj = 0u;
+        RunExitList(ref __onexitbegin_m, ref __onexitend_m);
+        __exit_list_size_m = 0u;
     }
 
     internal static unsafe void _app_exit_callback() {

@@ -58,25 +58,25 @@ public unsafe class StartTests
 
     static void StartThenQueueExitWork()
     {
-        string state = $"count {Module1.dc}, entered {Module1.moduleEntered}, " +
+        string state = $"count {Module1.domainCount}, entered {Module1.moduleEntered}, " +
             $"app list {Entries(Module1.__onexitbegin_app_domain, Module1.__onexitend_app_domain)}/{Module1.__exit_list_size_app_domain}, " +
-            $"process list {Entries(Module1.dk, Module1.dl)}/{Module1.dj}, com {Module1.CoInitialize(null)}";
+            $"process list {Entries(Module1.__onexitbegin_m, Module1.__onexitend_m)}/{Module1.__exit_list_size_m}, com {Module1.CoInitialize(null)}";
         AddAppDomainExit(&AppFirst);
         AddAppDomainExit(&AppSecond);
         Module1._atexit_m(&ProcessAfterCounts);
         for (int i = 0; i < 32; i++) Module1._atexit_m(&Count);
-        SetResult(state + $", grown to {Module1.dj}");
+        SetResult(state + $", grown to {Module1.__exit_list_size_m}");
     }
 
     [Fact]
     public void LoadingRunsTheStartAndUnloadingRunsTheExitListsLastInFirstOut()
     {
         var recorder = new Recorder();
-        int count = Module1.dc;
+        int count = Module1.domainCount;
         Assert.Equal("count 1, entered 1, app list 0/32, process list 1/32, com 0, grown to 64",
             RunInNewDomain(StartThenQueueExitWork, recorder));
         Assert.Equal(new[] { "app second", "app first", "process after 32" }, recorder.Log);
-        Assert.Equal(count, Module1.dc);
+        Assert.Equal(count, Module1.domainCount);
         // The process exit list ended with DeinitializeModule, which closed the COM initialization.
         Assert.Equal(0, Module1.CoInitialize(null));
         Module1.CoUninitialize();
@@ -105,15 +105,15 @@ public unsafe class StartTests
     {
         // A DllMain notification in progress forbids managed initialization while it is pending.
         Module1.__native_dllmain_reason = 1u;
-        Module1.cz = false;
+        Module1.processInitialized = false;
         string notLast = FailStart();
-        string afterNotLast = $"count {Module1.dc}, app list {(Module1._decode_pointer(Module1.__onexitbegin_app_domain) == null ? "run" : "kept")}, " +
-            $"process list {(Module1._decode_pointer(Module1.dk) == null ? "run" : "kept")}";
-        Module1.dc = 0;
+        string afterNotLast = $"count {Module1.domainCount}, app list {(Module1._decode_pointer(Module1.__onexitbegin_app_domain) == null ? "run" : "kept")}, " +
+            $"process list {(Module1._decode_pointer(Module1.__onexitbegin_m) == null ? "run" : "kept")}";
+        Module1.domainCount = 0;
         Module1._initatexit_app_domain();
         string last = FailStart();
-        string afterLast = $"count {Module1.dc}, app list {(Module1._decode_pointer(Module1.__onexitbegin_app_domain) == null ? "run" : "kept")}, " +
-            $"process list {(Module1._decode_pointer(Module1.dk) == null ? "run" : "kept")}, native {Module1.db}/{Module1.df}";
+        string afterLast = $"count {Module1.domainCount}, app list {(Module1._decode_pointer(Module1.__onexitbegin_app_domain) == null ? "run" : "kept")}, " +
+            $"process list {(Module1._decode_pointer(Module1.__onexitbegin_m) == null ? "run" : "kept")}, native {Module1.nativeInitialized}/{Module1.nativeInitializedHere}";
         SetResult(notLast + "; " + afterNotLast + " | " + last + "; " + afterLast);
     }
 
@@ -135,7 +135,7 @@ public unsafe class StartTests
         Module1.ReleaseLockReference();
         steps.Add($"{Module1.IsLockInitialized()}");
         int processList = Module1._initatexit_m(), appList = Module1._initatexit_app_domain();
-        steps.Add($"{processList} {Entries(Module1.dk, Module1.dl)}/{Module1.dj} {appList} " +
+        steps.Add($"{processList} {Entries(Module1.__onexitbegin_m, Module1.__onexitend_m)}/{Module1.__exit_list_size_m} {appList} " +
             $"{Entries(Module1.__onexitbegin_app_domain, Module1.__onexitend_app_domain)}/{Module1.__exit_list_size_app_domain}");
         SetResult(string.Join(", ", steps));
     }
@@ -156,10 +156,10 @@ public unsafe class StartTests
             answers.Add(Module1.CanRunManagedInitialization());
         }
         answers.Add(Module1.NeedsProcessInitialization());
-        Module1.cz = false;
+        Module1.processInitialized = false;
         answers.Add(Module1.NeedsProcessInitialization());
-        Module1.cz = true;
-        Module1.db = false;
+        Module1.processInitialized = true;
+        Module1.nativeInitialized = false;
         Module1.__native_startup_state = 0;
         answers.Add(Module1.NeedsProcessInitialization());
         Module1.__native_startup_state = 2;
