@@ -130,10 +130,10 @@ public unsafe class TeardownTests
     {
         CUnicodeString original, copy;
         Host.Construct(&original, "text");
-        CUnicodeString.xz(&copy, &original);
+        CUnicodeString.MarshalCopy(&copy, &original);
         Module1.DestroyString(&original);
         Assert.Equal("text", Host.Text(&copy));
-        CUnicodeString.ya(&copy);
+        CUnicodeString.MarshalDestroy(&copy);
         Assert.Equal(0, *(int*)&copy);
     }
 }

@@ -92,9 +92,9 @@ namespace DotNetScriptingSupport
         /// <summary>
         /// Cleanup runs only on explicit disposal; a false argument does nothing.
         /// </summary>
-        protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool ptrBool)
+        protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
         {
-            if (ptrBool)
+            if (disposing)
             {
                 this.releaseResources();
             }

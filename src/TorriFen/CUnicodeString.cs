@@ -20,12 +20,12 @@ namespace TorriFen
         /// Forwards both pointers unchanged; callers must pass valid native objects.
         /// </summary>
         [SpecialName]
-        unsafe static public void xz(CUnicodeString* p1, CUnicodeString* p2)
+        unsafe static public void MarshalCopy(CUnicodeString* destination, CUnicodeString* source)
         {
-            Module1.ConstructString(p1, p2);
+            Module1.ConstructString(destination, source);
         }
         [SpecialName]
-        unsafe static public void ya(CUnicodeString* obj)
+        unsafe static public void MarshalDestroy(CUnicodeString* obj)
         {
             Module1.DestroyString(obj);
         }
