@@ -19,15 +19,15 @@ static unsafe class Program
 
         var domain = (byte*)Marshal.AllocHGlobal(sizeof(CDomain));
         for (int i = 0; i < sizeof(CDomain); i++) domain[i] = 0;
-        Module1.SetAppDomain((bj*)(domain + 8), scripts);
-        Module1.SetResolveProxy((bk*)(domain + 12), proxy);
+        Module1.SetAppDomain((AppDomainHandle*)(domain + 8), scripts);
+        Module1.SetResolveProxy((ResolveProxyHandle*)(domain + 12), proxy);
         Module1.ConstructObject((TorriFen.IObject*)(domain + 24));
 
         foreach (string path in paths)
         {
             try
             {
-                CAssemblyProxy assembly = Module1.GetResolveProxy((bk*)(domain + 12)).RegisterAssembly(path);
+                CAssemblyProxy assembly = Module1.GetResolveProxy((ResolveProxyHandle*)(domain + 12)).RegisterAssembly(path);
                 Console.WriteLine(assembly.AssemblyName().FullName);
                 Console.WriteLine("  location:   " + assembly.Location());
                 Console.WriteLine("  executable: " + assembly.IsExecutable());

@@ -619,12 +619,12 @@ internal partial class Module1 {
     [System.Runtime.InteropServices.DllImport("TorriFen")]
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    public static extern unsafe int GetObjectArraySize(TorriFen.at* self);
+    public static extern unsafe int GetObjectArraySize(TorriFen.ObjectArray* self);
 
     [System.Runtime.InteropServices.DllImport("TorriFen")]
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    public static extern unsafe ATL.bn* GetObjectAt(TorriFen.at* self, int index);
+    public static extern unsafe ATL.UnknownPointer* GetObjectAt(TorriFen.ObjectArray* self, int index);
 
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
     [System.Security.SuppressUnmanagedCodeSecurity]
@@ -1305,7 +1305,7 @@ internal partial class Module1 {
         return handle;
     }
 
-    internal static unsafe void DestroyAssemblyProxyHandle(DotNetScriptingSupport.w* handle) {
+    internal static unsafe void DestroyAssemblyProxyHandle(DotNetScriptingSupport.AssemblyProxyHandle* handle) {
         DestroyCrossDomainHandle((DotNetScriptingSupport.CCrossDomainGCHandle*)handle);
     }
 
@@ -1386,7 +1386,7 @@ internal partial class Module1 {
     /// The id is read from the first int of the handle. Id 0 maps to null without touching the
     /// storage.
     /// </summary>
-    internal static unsafe DotNetScriptingSupport.CAssemblyProxy GetAssemblyProxy(DotNetScriptingSupport.w* handle) {
+    internal static unsafe DotNetScriptingSupport.CAssemblyProxy GetAssemblyProxy(DotNetScriptingSupport.AssemblyProxyHandle* handle) {
         int proxyId = *(int*)handle;
         System.MarshalByRefObject target;
         if (proxyId != 0) {
@@ -1536,11 +1536,11 @@ internal partial class Module1 {
         CoUninitialize();
     }
 
-    internal static unsafe void DestroyAppDomainHandle(DotNetScriptingSupport.bj* handle) {
+    internal static unsafe void DestroyAppDomainHandle(DotNetScriptingSupport.AppDomainHandle* handle) {
         DestroyCrossDomainHandle((DotNetScriptingSupport.CCrossDomainGCHandle*)handle);
     }
 
-    internal static unsafe void DestroyResolveProxyHandle(DotNetScriptingSupport.bk* handle) {
+    internal static unsafe void DestroyResolveProxyHandle(DotNetScriptingSupport.ResolveProxyHandle* handle) {
         DestroyCrossDomainHandle((DotNetScriptingSupport.CCrossDomainGCHandle*)handle);
     }
 
@@ -1566,7 +1566,7 @@ internal partial class Module1 {
     /// The resolve proxy is a storage id at offset 12 of the domain. Id 0 gives null, and the call
     /// would then throw NullReferenceException.
     /// </summary>
-    internal static unsafe void ReleaseComObjects(DotNetScriptingSupport.CDomain* domain, TorriFen.at* objects) {
+    internal static unsafe void ReleaseComObjects(DotNetScriptingSupport.CDomain* domain, TorriFen.ObjectArray* objects) {
         int proxyId = *(int*)((nint)domain + 12);
         System.MarshalByRefObject target;
         if (proxyId != 0) {
@@ -1597,7 +1597,7 @@ internal partial class Module1 {
     /// <summary>
     /// Id 0 maps to a null AppDomain without touching the storage.
     /// </summary>
-    internal static unsafe System.AppDomain GetAppDomain(DotNetScriptingSupport.bj* handle) {
+    internal static unsafe System.AppDomain GetAppDomain(DotNetScriptingSupport.AppDomainHandle* handle) {
         int domainId = *(int*)handle;
         System.MarshalByRefObject target;
         if (domainId != 0) {
@@ -1612,7 +1612,7 @@ internal partial class Module1 {
     /// Same ownership rule as the other handle setters. The new id is added before the old one is
     /// released, so assigning the same AppDomain again still leaves one live entry.
     /// </summary>
-    internal static unsafe void SetAppDomain(DotNetScriptingSupport.bj* handle, System.AppDomain newValue) {
+    internal static unsafe void SetAppDomain(DotNetScriptingSupport.AppDomainHandle* handle, System.AppDomain newValue) {
         int oldId, newId;
         if (newValue == null) {
             newId = 0;
@@ -1631,7 +1631,7 @@ internal partial class Module1 {
         }
     }
 
-    internal static unsafe DotNetScriptingSupport.CDomainAssemblyResolveProxy GetResolveProxy(DotNetScriptingSupport.bk* handle) {
+    internal static unsafe DotNetScriptingSupport.CDomainAssemblyResolveProxy GetResolveProxy(DotNetScriptingSupport.ResolveProxyHandle* handle) {
         int proxyId = *(int*)handle;
         System.MarshalByRefObject target;
         if (proxyId != 0) {
@@ -1646,7 +1646,7 @@ internal partial class Module1 {
     /// Stores the resolve proxy as a storage id in the first int of the handle. It follows the same
     /// add-then-release order as SetAppDomain.
     /// </summary>
-    internal static unsafe void SetResolveProxy(DotNetScriptingSupport.bk* handle, DotNetScriptingSupport.CDomainAssemblyResolveProxy newValue) {
+    internal static unsafe void SetResolveProxy(DotNetScriptingSupport.ResolveProxyHandle* handle, DotNetScriptingSupport.CDomainAssemblyResolveProxy newValue) {
         int oldId, newId;
         if (newValue == null) {
             newId = 0;
@@ -1717,7 +1717,7 @@ internal partial class Module1 {
     /// </summary>
     internal static unsafe void DestroyStorageHandle(c.CStorageHandle* handle) {
         c.CStorageHandle* baseObject = (c.CStorageHandle*)((nint)handle + 8);
-        ca* handleSlot = (ca*)((nint)baseObject - 4);
+        GCHandleSlot* handleSlot = (GCHandleSlot*)((nint)baseObject - 4);
         System.IntPtr handleValue = new System.IntPtr(*(int*)handleSlot);
         System.Runtime.InteropServices.GCHandle gcHandle = (System.Runtime.InteropServices.GCHandle)handleValue;
         gcHandle.Free();
@@ -1824,8 +1824,8 @@ internal partial class Module1 {
     /// (id at 12), unregisters the AppDomain (id at 8) from the storage and releases both handles.
     /// </summary>
     internal static unsafe void DestroyDomainMembers(DotNetScriptingSupport.CDomain* baseObject) {
-        DotNetScriptingSupport.bj* appDomainHandle = (DotNetScriptingSupport.bj*)((nint)baseObject - 16);
-        DotNetScriptingSupport.bk* resolveProxyHandle = (DotNetScriptingSupport.bk*)((nint)baseObject - 12);
+        DotNetScriptingSupport.AppDomainHandle* appDomainHandle = (DotNetScriptingSupport.AppDomainHandle*)((nint)baseObject - 16);
+        DotNetScriptingSupport.ResolveProxyHandle* resolveProxyHandle = (DotNetScriptingSupport.ResolveProxyHandle*)((nint)baseObject - 12);
         DotNetScriptingSupport.CDomainAssemblyResolveProxy proxy = GetResolveProxy(resolveProxyHandle);
         if (proxy != null) {
             proxy.Dispose();

@@ -5,7 +5,7 @@ using System.Runtime.CompilerServices;
 /// A handle holder: a GCHandle kept as an int.
 /// </summary>
 [StructLayout(LayoutKind.Sequential, Size = 4), NativeCppClass] struct f { }
-[StructLayout(LayoutKind.Sequential, Size = 4), NativeCppClass] struct ca { }
+[StructLayout(LayoutKind.Sequential, Size = 4), NativeCppClass] struct GCHandleSlot { }
 [StructLayout(LayoutKind.Sequential, Size = 4), NativeCppClass] struct _RTL_CRITICAL_SECTION { }
 [StructLayout(LayoutKind.Sequential, Size = 4), NativeCppClass] struct _EXCEPTION_POINTERS { }
 [StructLayout(LayoutKind.Sequential, Size = 4), NativeCppClass] struct _s__ThrowInfo { }
@@ -17,7 +17,7 @@ namespace ATL
     /// <summary>
     /// An element of the object array: a 32-bit IUnknown value.
     /// </summary>
-    [StructLayout(LayoutKind.Sequential, Size = 4), NativeCppClass] struct bn { }
+    [StructLayout(LayoutKind.Sequential, Size = 4), NativeCppClass] struct UnknownPointer { }
 }
 
 namespace b

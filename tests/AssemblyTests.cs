@@ -70,7 +70,7 @@ public unsafe class AssemblyTests : IDisposable
         Assert.True(Module1.IsExecutable((CAssembly*)assembly));
         Module1.SetCrossDomainObject((CCrossDomainGCHandle*)(assembly + 8), library);
         Assert.False(Module1.IsExecutable((CAssembly*)assembly));
-        Module1.DestroyAssemblyProxyHandle((w*)(assembly + 8));
+        Module1.DestroyAssemblyProxyHandle((AssemblyProxyHandle*)(assembly + 8));
         Module1.delete(assembly);
     }
 
@@ -94,7 +94,7 @@ public unsafe class AssemblyTests : IDisposable
         Assert.NotEqual(0, *(int*)((byte*)info + 8));
         Module1.DestroyAssemblyInfoInterface(info);
         Assert.Equal(0, *(int*)((byte*)info + 8));
-        Module1.DestroyAssemblyProxyHandle((w*)(assembly + 8));
+        Module1.DestroyAssemblyProxyHandle((AssemblyProxyHandle*)(assembly + 8));
         Module1.DestroyAssemblyInterface((IAssembly*)assembly);
         Assert.Equal(0, *(int*)(assembly + 8));
         Module1.delete(info);

@@ -24,7 +24,7 @@ public unsafe class ComTests
     /// <summary>
     /// The host's native IUnknowns, in the low 2 GB since each element is read as a 32-bit value.
     /// </summary>
-    static TorriFen.at* MakeObjectArray(int count, out IntPtr[] objects)
+    static TorriFen.ObjectArray* MakeObjectArray(int count, out IntPtr[] objects)
     {
         byte* memory = Host.LowMemory(4096);
         var vtable = (IntPtr*)(memory + 2048);
@@ -42,13 +42,13 @@ public unsafe class ComTests
         var array = (int*)memory;
         array[0] = (int)(nint)Module1._encode_pointer(elements);
         array[1] = count;
-        return (TorriFen.at*)array;
+        return (TorriFen.ObjectArray*)array;
     }
 
     static CDomain* DomainWithProxy()
     {
         byte* domain = Host.Zeroed(sizeof(CDomain));
-        Module1.SetResolveProxy((bk*)(domain + 12), new CDomainAssemblyResolveProxy());
+        Module1.SetResolveProxy((ResolveProxyHandle*)(domain + 12), new CDomainAssemblyResolveProxy());
         return (CDomain*)domain;
     }
 

@@ -50,7 +50,7 @@ public unsafe class ResolveTests
         byte* domain = Host.Zeroed(sizeof(CDomain));
         callbackProxy = new CDomainAssemblyResolveProxy();
         callbackProxy.Initialize((IDomain*)domain);
-        Module1.SetResolveProxy((bk*)(domain + 12), callbackProxy);
+        Module1.SetResolveProxy((ResolveProxyHandle*)(domain + 12), callbackProxy);
         Module1.SetAssemblyResolveCallback((CDomain*)domain, MakeCallback());
 
         Assert.Equal(name, Assembly.Load(FullName(name)).GetName().Name);
@@ -61,7 +61,7 @@ public unsafe class ResolveTests
         Assert.Throws<FileNotFoundException>(() => Assembly.Load(FullName(Host.UniqueName("Unknown"))));
         Assert.Single(requestedNames);
         callbackProxy.Dispose();
-        Module1.DestroyResolveProxyHandle((bk*)(domain + 12));
+        Module1.DestroyResolveProxyHandle((ResolveProxyHandle*)(domain + 12));
     }
 
     [Fact]
@@ -85,7 +85,7 @@ public unsafe class ResolveTests
     public void ClearingTheCallbackAfterDeinitializeDoesNothing()
     {
         byte* domain = Host.Zeroed(sizeof(CDomain));
-        Module1.SetResolveProxy((bk*)(domain + 12), new CDomainAssemblyResolveProxy());
+        Module1.SetResolveProxy((ResolveProxyHandle*)(domain + 12), new CDomainAssemblyResolveProxy());
         CManagedObjectStorage.Deinitialize();
         Module1.SetAssemblyResolveCallback((CDomain*)domain, null);
         Assert.False(CManagedObjectStorage.IsInitialized());
@@ -98,8 +98,8 @@ public unsafe class ResolveTests
         var proxy = new CDomainAssemblyResolveProxy();
         proxy.Initialize((IDomain*)domain);
         string fullName = proxy.RegisterAssembly(File.ReadAllBytes(Host.MakeAssembly(Host.UniqueName("Owned"), false)), null).AssemblyName().FullName;
-        Module1.SetAppDomain((bj*)(domain + 8), AppDomain.CurrentDomain);
-        Module1.SetResolveProxy((bk*)(domain + 12), proxy);
+        Module1.SetAppDomain((AppDomainHandle*)(domain + 8), AppDomain.CurrentDomain);
+        Module1.SetResolveProxy((ResolveProxyHandle*)(domain + 12), proxy);
         Module1.ConstructObject((TorriFen.IObject*)(domain + 24));
         int appDomainId = *(int*)(domain + 8), proxyId = *(int*)(domain + 12);
 

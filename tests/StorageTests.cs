@@ -13,7 +13,7 @@ public unsafe class StorageTests
     {
         var first = new CDomainAssemblyResolveProxy();
         var second = new CDomainAssemblyResolveProxy();
-        bk firstSlot, secondSlot;
+        ResolveProxyHandle firstSlot, secondSlot;
         *(int*)&firstSlot = 0;
         *(int*)&secondSlot = 0;
         Module1.SetResolveProxy(&firstSlot, first);
@@ -36,7 +36,7 @@ public unsafe class StorageTests
     [Fact]
     public void EachKindOfSlotKeepsItsObject()
     {
-        bj domainSlot;
+        AppDomainHandle domainSlot;
         *(int*)&domainSlot = 0;
         Module1.SetAppDomain(&domainSlot, AppDomain.CurrentDomain);
         Assert.Same(AppDomain.CurrentDomain, Module1.GetAppDomain(&domainSlot));
@@ -48,9 +48,9 @@ public unsafe class StorageTests
         var proxy = new CAssemblyProxy(typeof(StorageTests).Assembly);
         CCrossDomainGCHandle handle;
         Module1.ConstructCrossDomainHandle(&handle, proxy);
-        Assert.Same(proxy, Module1.GetAssemblyProxy((w*)&handle));
+        Assert.Same(proxy, Module1.GetAssemblyProxy((AssemblyProxyHandle*)&handle));
         Module1.SetCrossDomainObject(&handle, null);
-        Assert.Null(Module1.GetAssemblyProxy((w*)&handle));
+        Assert.Null(Module1.GetAssemblyProxy((AssemblyProxyHandle*)&handle));
         Module1.ConstructCrossDomainHandle(&handle, null);
         Assert.Equal(0, *(int*)&handle);
     }
@@ -58,7 +58,7 @@ public unsafe class StorageTests
     [Fact]
     public void ClearingASlotAfterDeinitializeCreatesNoStorage()
     {
-        bk slot;
+        ResolveProxyHandle slot;
         *(int*)&slot = 0;
         Module1.SetResolveProxy(&slot, new CDomainAssemblyResolveProxy());
         CManagedObjectStorage.Deinitialize();

@@ -69,7 +69,7 @@ namespace DotNetScriptingSupport
             }
         }
 
-        public unsafe void ReleaseCOMObjects(TorriFen.at* objects)
+        public unsafe void ReleaseCOMObjects(TorriFen.ObjectArray* objects)
         {
             // Walks from the last element down to zero, so an empty collection does no work; each
             // element is read as a 32-bit value and turned into an object pointer.

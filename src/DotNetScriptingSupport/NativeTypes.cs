@@ -45,9 +45,9 @@ namespace DotNetScriptingSupport
     /// <summary>
     /// Handle slots holding a storage id: the AppDomain, the resolve proxy, the assembly proxy.
     /// </summary>
-    [StructLayout(LayoutKind.Sequential, Size = 4), NativeCppClass] struct bj { }
-    [StructLayout(LayoutKind.Sequential, Size = 4), NativeCppClass] struct bk { }
-    [StructLayout(LayoutKind.Sequential, Size = 4), NativeCppClass] struct w { }
+    [StructLayout(LayoutKind.Sequential, Size = 4), NativeCppClass] struct AppDomainHandle { }
+    [StructLayout(LayoutKind.Sequential, Size = 4), NativeCppClass] struct ResolveProxyHandle { }
+    [StructLayout(LayoutKind.Sequential, Size = 4), NativeCppClass] struct AssemblyProxyHandle { }
 
     enum TDotNetLanguage { }
 }

@@ -57,7 +57,7 @@ namespace TorriFen
     /// Object array: the data slot, then the element count. Each element is a 32-bit IUnknown value.
     /// </summary>
     [StructLayout(LayoutKind.Sequential, Size = 8), NativeCppClass]
-    struct at { }
+    struct ObjectArray { }
 
     /// <summary>
     /// String map; the assembly map of the compiler parameters (offset 16 up to 60).

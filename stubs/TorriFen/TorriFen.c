@@ -372,7 +372,7 @@ void DestroyStorageEntry(slot *self)
     *self = 0;
 }
 
-/* object array (at): the data slot, then the count; each element is a 32-bit IUnknown value */
+/* object array: the data slot, then the count; each element is a 32-bit IUnknown value */
 
 int GetObjectArraySize(const slot *self) { return (int)self[1]; }
 slot *GetObjectAt(const slot *self, int index) { return (slot *)dec(self[0]) + index; }
