@@ -4,7 +4,7 @@ using Xunit;
 using DotNetScriptingSupport;
 
 /// <summary>
-/// Jobs 2 and 3: registering assemblies through the resolve proxy and asking about them.
+/// Registering assemblies through the resolve proxy and asking about them.
 /// </summary>
 public unsafe class AssemblyTests : IDisposable
 {

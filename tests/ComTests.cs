@@ -5,7 +5,7 @@ using Xunit;
 using DotNetScriptingSupport;
 
 /// <summary>
-/// Job 6: releasing the COM objects that the host hands in as an object array.
+/// Releasing the COM objects that the host hands in as an object array.
 /// </summary>
 public unsafe class ComTests
 {

@@ -5,7 +5,7 @@ using DotNetScriptingSupport;
 using TorriFen;
 
 /// <summary>
-/// Job 7: compiler parameters in native memory, built by the host through the native library at the
+/// Compiler parameters in native memory, built by the host through the native library at the
 /// offsets GetLanguage's comment lists.
 /// </summary>
 public unsafe class CompilerParamsTests

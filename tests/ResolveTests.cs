@@ -7,7 +7,7 @@ using Xunit;
 using DotNetScriptingSupport;
 
 /// <summary>
-/// Jobs 4 and 5: assembly resolution in a script domain with the host's callback, and the module's
+/// Assembly resolution in a script domain with the host's callback, and the module's
 /// own resolution in a new AppDomain. The proxies live in the test's own AppDomain, as Mono passes
 /// native pointers of a call into another AppDomain as null.
 /// </summary>

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using Xunit;
 
 /// <summary>
-/// Job 8: the module's start, unload, lock and exit lists. Each case runs in a new AppDomain, which
+/// The module's start, unload, lock and exit lists. Each case runs in a new AppDomain, which
 /// loads the module and so runs its start there; each AppDomain holds its own copy of that state.
 /// </summary>
 public unsafe class StartTests

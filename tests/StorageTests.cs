@@ -4,7 +4,7 @@ using Xunit;
 using DotNetScriptingSupport;
 
 /// <summary>
-/// Job 1: the object storage and the handle slots that hold its ids.
+/// The object storage and the handle slots that hold its ids.
 /// </summary>
 public unsafe class StorageTests
 {

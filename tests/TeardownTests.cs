@@ -5,7 +5,7 @@ using DotNetScriptingSupport;
 using TorriFen;
 
 /// <summary>
-/// Job 9: native teardown helpers and handle holders.
+/// Native teardown helpers and handle holders.
 /// </summary>
 public unsafe class TeardownTests
 {
